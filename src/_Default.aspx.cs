@@ -225,4 +225,13 @@ public partial class _Default : System.Web.UI.Page
 
         return returnValue;
     }
+    /// <summary>
+    /// Runs before each of SqlDataSource1-3 selects. The nmm expression of every list query closes
+    /// the digit test with ")>0)", one ")" more than it opens, which PostgreSQL refuses; this drops
+    /// the stray ">0)" so nmm is nmestonah as a number when it holds a digit, else 0.
+    /// </summary>
+    protected void SqlDataSource_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
+    {
+        e.Command.CommandText = e.Command.CommandText.Replace(")>0) THEN", ") THEN");
+    }
 }
