@@ -96,9 +96,11 @@ public abstract class SiteTest : IDisposable
     static readonly string Connection = Environment.GetEnvironmentVariable("DOCREG_DB")
         ?? "Host=127.0.0.1;Database=docreg_test;Username=docreg;Password=docreg";
 
-    protected SiteTest() => Sql("DELETE FROM login9; DELETE FROM rekv; DELETE FROM vx; DELETE FROM ish; DELETE FROM vnu;");
+    const string Clear = "DELETE FROM login9; DELETE FROM rekv; DELETE FROM vx; DELETE FROM ish; DELETE FROM vnu;";
 
-    public void Dispose() => Sql("DELETE FROM login9; DELETE FROM rekv; DELETE FROM vx; DELETE FROM ish; DELETE FROM vnu;");
+    protected SiteTest() => Sql(Clear);
+
+    public void Dispose() => Sql(Clear);
 
     // Runs SQL whose values are given as @p0, @p1, ... in order.
     protected static void Sql(string sql, params object[] values)
