@@ -143,6 +143,7 @@ public partial class _Default : System.Web.UI.Page
                // dates still produce a date and sort as the oldest. nmm is 0 unless nmestonah
                // contains at least one digit; for example '12' becomes 12 and 'abc' becomes 0. vx
                // is ordered by nom, while ish and vnu are ordered by nomis.
+               // The digit test's stray ">0)" is removed in SqlDataSource_Selecting.
                SqlDataSource1.SelectCommand = "SELECT *, (CASE WHEN  datt0='' THEN to_date('01.01.1900', 'DD.MM.YYYY') ELSE to_date(datt0, 'DD.MM.YYYY') END) AS datt, (CASE WHEN  dkk0='' THEN to_date('01.01.1900', 'DD.MM.YYYY') ELSE to_date(dkk0, 'DD.MM.YYYY') END) AS dkk, (CASE WHEN  ( position('1' in nmestonah )>0 or position('2' in nmestonah )>0 or position('3' in nmestonah )>0 or position('4' in nmestonah )>0 or position('5' in nmestonah )>0 or position('6' in nmestonah )>0 or position('7' in nmestonah )>0 or position('8' in nmestonah )>0 or position('9' in nmestonah )>0 or position('0' in nmestonah )>0 )>0) THEN to_number(nmestonah, '9999999999') ELSE to_number('0', '9999999999') END) AS nmm FROM vx WHERE org= @bassa ORDER BY nom DESC";
                // ish and vnu use dsk0 where vx uses dkk0, so the computed column is named dsk here
                // and dkk for vx. Templates that read these columns must use the matching name.
