@@ -5,8 +5,6 @@ using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using System.Data;
 using System.Data.Common;
-using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 using Npgsql;
 
 public partial class _Default : System.Web.UI.Page
@@ -126,7 +124,7 @@ public partial class _Default : System.Web.UI.Page
 
             //контракты
            
-            if (Operators.CompareString(DropDownList3.SelectedValue, "Все", false) == 0)
+            if (DropDownList3.SelectedValue == "Все")
             {
                 //если не дежурный 
                 if(jjj == false)
@@ -162,7 +160,7 @@ public partial class _Default : System.Web.UI.Page
 
             // The status checks are separate ifs rather than else-ifs. They cannot overlap because
             // the four texts are distinct, so at most one set of queries is assigned.
-            if (Operators.CompareString(DropDownList3.SelectedValue, "Не исполненные", false) == 0)
+            if (DropDownList3.SelectedValue == "Не исполненные")
             {
                 if (jjj == false)
                 {
@@ -182,7 +180,7 @@ public partial class _Default : System.Web.UI.Page
 
                 }
             }
-            if (Operators.CompareString(DropDownList3.SelectedValue, "На контроле", false) == 0)
+            if (DropDownList3.SelectedValue == "На контроле")
             {
                 if (jjj == false)
                 {
@@ -200,7 +198,7 @@ public partial class _Default : System.Web.UI.Page
 
                 }
             }
-            if (Operators.CompareString(DropDownList3.SelectedValue, "Исполненные", false) == 0)
+            if (DropDownList3.SelectedValue == "Исполненные")
             {
                 if (jjj == false)
                 {
