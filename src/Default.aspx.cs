@@ -28,7 +28,7 @@ public partial class _Default : System.Web.UI.Page
         decimal ll ;
         string jur = "не задан";
         string xc;
-        bool jjj = true;
+        bool viv = true;
         ll = 1;
         // This sets a default of 1 in the session before the rekv lookup. If no rekv row matches
         // the chosen organisation, the default stays in place rather than the value left from an
@@ -56,11 +56,11 @@ public partial class _Default : System.Web.UI.Page
                     // unit's own record in the next query.
                     Session["aab"] = reader4.GetString(0);
                     // If several rows match, each pass overwrites the values, so the last row read
-                    // wins for jur, jjj and the session keys.
+                    // wins for jur, viv and the session keys.
                     jur = reader4.GetString(0);
                     // The flag starts as true, so a user with no row in login9 falls into the
                     // restricted branch of every status.
-                    jjj = reader4.GetBoolean(1);
+                    viv = reader4.GetBoolean(1);
                     Session["vivas"] = reader4.GetBoolean(1);
                 }
             }
@@ -127,7 +127,7 @@ public partial class _Default : System.Web.UI.Page
             if (DropDownList3.SelectedValue == "Все")
             {
                 //если не дежурный 
-                if(jjj == false)
+                if(viv == false)
                 {
                     // With the flag false, only the organisation and status limit the rows; the
                     // pop1 to pop5 assignment filter is left out. The same applies to the matching
@@ -162,7 +162,7 @@ public partial class _Default : System.Web.UI.Page
             // the four texts are distinct, so at most one set of queries is assigned.
             if (DropDownList3.SelectedValue == "Не исполненные")
             {
-                if (jjj == false)
+                if (viv == false)
                 {
                     // Here "not completed" means an empty dsnk0 for the vx list and an empty
                     // datisp0 for ish and vnu. The column differs per table, so the two must not
@@ -182,7 +182,7 @@ public partial class _Default : System.Web.UI.Page
             }
             if (DropDownList3.SelectedValue == "На контроле")
             {
-                if (jjj == false)
+                if (viv == false)
                 {
                     // "Under control" uses ktr for vx but kon for ish and vnu; both are compared
                     // with TRUE.
@@ -200,7 +200,7 @@ public partial class _Default : System.Web.UI.Page
             }
             if (DropDownList3.SelectedValue == "Исполненные")
             {
-                if (jjj == false)
+                if (viv == false)
                 {
                     // "Completed" is the complement of the not-completed filter. A non-empty dsnk0
                     // or datisp0 counts, whatever text it holds.

@@ -25,7 +25,7 @@ public partial class _Default : System.Web.UI.Page
         // key1 keeps this placeholder when the user is not found. The second lookup then runs with
         // it, and uu1 keeps its initial value.
         string key1 = "не задан";
-        bool viv1 = true;
+        bool viv = true;
         // Default organisation number, stored in the session so it stays at 1 when rekv has no row
         // for the selected name.
         bas = 1 ;
@@ -55,7 +55,7 @@ public partial class _Default : System.Web.UI.Page
                     // non-null for any matching row.
                     Session["aab"] = dr.GetString(0);
                     key1 = dr.GetString(0);
-                    viv1=dr.GetBoolean(1);
+                    viv=dr.GetBoolean(1);
                     Session["vivas"] = dr.GetBoolean(1);
                 }
             }
@@ -117,10 +117,10 @@ public partial class _Default : System.Web.UI.Page
             // postback, and the grids below still rebind with those old queries.
             if (DropDownList3.SelectedValue == "Все")
             {
-                // viv1 false shows every row of the organisation. Any other value restricts the
-                // rows to the user's pop1 to pop5 slots. viv1 starts as true, so a user with no
+                // viv false shows every row of the organisation. Any other value restricts the
+                // rows to the user's pop1 to pop5 slots. viv starts as true, so a user with no
                 // row in login9 gets the restricted lists.
-                if (viv1 == false)
+                if (viv == false)
                 {
                     // The three SQL texts in each branch differ only in the table, the status
                     // column and the sort column. vx uses dsnk0, ktr and nom, while ish and vnu
@@ -147,7 +147,7 @@ public partial class _Default : System.Web.UI.Page
             }
             if (DropDownList3.SelectedValue == "Не исполненные")
             {
-                if (viv1 == false)
+                if (viv == false)
                 {
                     // "Not done" means the completion text is an empty string (dsnk0 for vx,
                     // datisp0 for ish and vnu). A NULL in that column matches neither = '' here
@@ -165,7 +165,7 @@ public partial class _Default : System.Web.UI.Page
             }
             if (DropDownList3.SelectedValue == "На контроле")
             {
-                if (viv1 == false)
+                if (viv == false)
                 {
                     // "Under control" tests a boolean flag, ktr for vx and kon for ish and vnu. A
                     // NULL flag is not TRUE, so those rows are left out.
@@ -182,7 +182,7 @@ public partial class _Default : System.Web.UI.Page
             }
             if (DropDownList3.SelectedValue == "Исполненные")
             {
-                if (viv1 == false)
+                if (viv == false)
                 {
                     // "Done" is the exact complement of the empty-string test in the "not done"
                     // branch, apart from NULLs.
