@@ -26,7 +26,7 @@ public partial class _Default : System.Web.UI.Page
         Session["dese"] = 1; // контракт-1 проект-2 
 
         decimal ll ;
-        string jur = "не задан";
+        string unitKey = "не задан";
         string xc;
         bool viv = true;
         ll = 1;
@@ -56,8 +56,8 @@ public partial class _Default : System.Web.UI.Page
                     // unit's own record in the next query.
                     Session["aab"] = reader4.GetString(0);
                     // If several rows match, each pass overwrites the values, so the last row read
-                    // wins for jur, viv and the session keys.
-                    jur = reader4.GetString(0);
+                    // wins for unitKey, viv and the session keys.
+                    unitKey = reader4.GetString(0);
                     // The flag starts as true, so a user with no row in login9 falls into the
                     // restricted branch of every status.
                     viv = reader4.GetBoolean(1);
@@ -69,12 +69,12 @@ public partial class _Default : System.Web.UI.Page
                 System.Console.WriteLine("No rows found.");
             }
             reader4.Close();
-            // This lookup depends on jur from the first query. When no user row was found, jur
+            // This lookup depends on unitKey from the first query. When no user row was found, it
             // still holds the "не задан" placeholder and is used as the key here.
             commandj = new NpgsqlCommand("SELECT text, parent FROM login9 where key = @key and parent = '0_' ;", connection);
             // Only records whose parent is '0_' are considered, so this lookup returns the
             // top-level entry for the user's key.
-            commandj.Parameters.AddWithValue("key", jur);
+            commandj.Parameters.AddWithValue("key", unitKey);
             reader4 = commandj.ExecuteReader();
 
             if (reader4.HasRows)

@@ -51,7 +51,7 @@ public partial class _Default : System.Web.UI.Page
         Panel6.Visible = false;
         // This default lasts only when login9 has no row for the user. The second lookup then
         // searches for this literal text as a key.
-        String tipp="не задан";
+        String unitKey="не задан";
         // True is the default, so a user with no login9 row gets the narrower queries that filter
         // on pop1..pop5. Only a row with viv = false switches to the queries without that filter.
         Boolean viv = true;
@@ -76,7 +76,7 @@ public partial class _Default : System.Web.UI.Page
                 {
                     Console.WriteLine(dr.GetString(0) + "\t" + dr.GetBoolean(1));
                     Session["aab"] = dr.GetString(0);
-                    tipp=dr.GetString(0);
+                    unitKey=dr.GetString(0);
                     viv = dr.GetBoolean(1);
                     Session["vivas"]=dr.GetBoolean(1);
                 }
@@ -88,11 +88,11 @@ public partial class _Default : System.Web.UI.Page
             dr.Close();
 
 
-            // This depends on tipp from the first query. It looks for the parent record whose key
+            // This depends on unitKey from the first query. It finds the parent record whose key
             // equals the user's parent and whose own parent is '0_'. When there is no match,
             // Session["aad"] keeps whatever value it held before.
             command = new NpgsqlCommand("SELECT text, parent FROM login9 where key = @tipp and parent = '0_' ;", conn);
-            command.Parameters.AddWithValue("@tipp", tipp);
+            command.Parameters.AddWithValue("@tipp", unitKey);
 
             dr = command.ExecuteReader();
             if (dr.HasRows)

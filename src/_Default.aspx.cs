@@ -22,9 +22,9 @@ public partial class _Default : System.Web.UI.Page
     {
         decimal bas;
         string uu1 = "";
-        // key1 keeps this placeholder when the user is not found. The second lookup then runs with
-        // it, and uu1 keeps its initial value.
-        string key1 = "не задан";
+        // unitKey keeps this placeholder when the user is not found. The second lookup then runs
+        // with it, and uu1 keeps its initial value.
+        string unitKey = "не задан";
         bool viv = true;
         // Default organisation number, stored in the session so it stays at 1 when rekv has no row
         // for the selected name.
@@ -54,7 +54,7 @@ public partial class _Default : System.Web.UI.Page
                     // GetString and GetBoolean throw on a NULL column, so parent and viv must be
                     // non-null for any matching row.
                     Session["aab"] = dr.GetString(0);
-                    key1 = dr.GetString(0);
+                    unitKey = dr.GetString(0);
                     viv=dr.GetBoolean(1);
                     Session["vivas"] = dr.GetBoolean(1);
                 }
@@ -66,8 +66,8 @@ public partial class _Default : System.Web.UI.Page
             dr.Close();
             //*  ПОЛУЧИТЬ ПОЛЕ КОГО
             command = new NpgsqlCommand("SELECT text, parent FROM login9 where key = @key and parent = '0_' ;", connection);
-            // This depends on key1 from the first query, so the two lookups cannot be swapped.
-            command.Parameters.AddWithValue("@key", key1);
+            // This depends on unitKey from the first query, so the two lookups cannot be swapped.
+            command.Parameters.AddWithValue("@key", unitKey);
             dr = command.ExecuteReader();
             if (dr.HasRows)
             {
