@@ -27,7 +27,6 @@ public partial class _Default : System.Web.UI.Page
 
         decimal ll ;
         string unitKey = "не задан";
-        string xc;
         bool viv = true;
         ll = 1;
         // This sets a default of 1 in the session before the rekv lookup. If no rekv row matches
@@ -84,7 +83,6 @@ public partial class _Default : System.Web.UI.Page
                 {
                     System.Console.WriteLine(reader4.GetString(0) + "\t" + reader4.GetString(1));
                     Session["aad"] = reader4.GetString(0);
-                    xc = reader4.GetString(0);
 
                 }
             }

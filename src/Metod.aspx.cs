@@ -18,7 +18,6 @@ public partial class _Default : System.Web.UI.Page
     protected void DropDownList1_SelectedIndexChanged(object sender, EventArgs e)
     {
         Session["nini"] = 0;
-        String constrtemp;
         // Only the grid for the selected kind stays visible. If the value matches none of the
         // three strings, the grids keep the visibility they had before.
         if (DropDownList1.SelectedValue == "Входящие")
@@ -101,7 +100,6 @@ public partial class _Default : System.Web.UI.Page
                 {
                     Console.WriteLine(dr.GetString(0) + "\t" + dr.GetString(1));
                     Session["aad"] = dr.GetString(0);
-                    constrtemp=dr.GetString(0);
                 }
             }
             else

@@ -21,9 +21,8 @@ public partial class _Default : System.Web.UI.Page
     protected void DropDownList3_SelectedIndexChanged(object sender, EventArgs e)
     {
         decimal bas;
-        string uu1 = "";
         // unitKey keeps this placeholder when the user is not found. The second lookup then runs
-        // with it, and uu1 keeps its initial value.
+        // with it.
         string unitKey = "не задан";
         bool viv = true;
         // Default organisation number, stored in the session so it stays at 1 when rekv has no row
@@ -78,7 +77,6 @@ public partial class _Default : System.Web.UI.Page
 
                     Console.WriteLine(dr.GetString(0) + "\t" + dr.GetString(1));
                     Session["aad"] = dr.GetString(0);
-                    uu1 = dr.GetString(0);
                 }
             }
             else
