@@ -25,14 +25,12 @@ public partial class _Default : System.Web.UI.Page
         // The value 1 selects the contract list, following the existing note that 2 means project.
         Session["dese"] = 1; // контракт-1 проект-2 
 
-        decimal ll ;
         string unitKey = "не задан";
         bool viv = true;
-        ll = 1;
         // This sets a default of 1 in the session before the rekv lookup. If no rekv row matches
         // the chosen organisation, the default stays in place rather than the value left from an
         // earlier selection.
-        Session["baas"] = ll; //обязательно делать!!!!!!!!!
+        Session["baas"] = 1m; //обязательно делать!!!!!!!!!
         
         using (NpgsqlConnection connection = new NpgsqlConnection(GetConnectionStringByName("DefaultConnection")))
         {

@@ -56,8 +56,7 @@ public partial class _Default : System.Web.UI.Page
         Boolean viv = true;
         // This is the value of Session["baas"] when rekv has no row for the selected DropDownList2
         // value.
-        decimal baass = 1;
-        Session["baas"] = baass;
+        Session["baas"] = 1m;
         
         using (NpgsqlConnection conn = new NpgsqlConnection(GetConnectionStringByName("DefaultConnection")))
         {

@@ -20,15 +20,13 @@ public partial class _Default : System.Web.UI.Page
     /// </summary>
     protected void DropDownList3_SelectedIndexChanged(object sender, EventArgs e)
     {
-        decimal bas;
         // unitKey keeps this placeholder when the user is not found. The second lookup then runs
         // with it.
         string unitKey = "не задан";
         bool viv = true;
         // Default organisation number, stored in the session so it stays at 1 when rekv has no row
         // for the selected name.
-        bas = 1 ;
-        Session["baas"] = bas;
+        Session["baas"] = 1m;
         Session["serr"] = "";
         // All three lookups share one connection and run one after another. Each reader is closed
         // before the next ExecuteReader, because an Npgsql connection allows only one open reader
