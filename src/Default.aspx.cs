@@ -224,8 +224,8 @@ public partial class _Default : System.Web.UI.Page
         // This marks in the session that an organisation has been chosen, and stores the selected
         // organisation alongside it.
         Session["organ"] = "Yes";
-        jurrooo = DropDownList2.SelectedValue;
-        Session["orgaa"] = jurrooo;
+        selectedOrganisation = DropDownList2.SelectedValue;
+        Session["orgaa"] = selectedOrganisation;
 
     }
 }

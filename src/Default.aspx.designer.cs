@@ -17,5 +17,5 @@ public partial class _Default
     protected Panel Panel6;
 
     // The organisation last chosen in DropDownList2.
-    protected string jurrooo;
+    protected string selectedOrganisation;
 }
